@@ -71,7 +71,7 @@ namespace DORVILIO.UTILS.Jwt
 
                 // Both branches are identical: every SigningType signs with RS256 using the
                 // certificate at JwtTokenCerPath.
-                if (_options.SigningType == JwtSigningCredTypes.X509SecurityKey)
+                if (_options.SigningType == JwtSigningCredTypes.MtX509WithRsaSha256)
                 {
                     claimList.AddRange(new List<Claim>
                     {
@@ -126,7 +126,7 @@ namespace DORVILIO.UTILS.Jwt
         {
             // Both branches are identical; the key must be the same certificate that AwardToken
             // signs with, or signature validation fails.
-            if (_options.SigningType == JwtSigningCredTypes.X509SecurityKey)
+            if (_options.SigningType == JwtSigningCredTypes.MtX509WithRsaSha256)
             {
                 //获取token解密方法
                 return new TokenValidationParameters()

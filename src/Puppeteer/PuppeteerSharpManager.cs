@@ -20,25 +20,18 @@ namespace DORVILIO.UTILS.Puppeteer
         /// </summary>
         public async Task<bool> CheckAndDownloadAsync()
         {
-            // The revision 706915 is written out here, and the same number is checked, probed and
-            // downloaded below. Change all of them together.
+            // The build checked, probed and downloaded is the one LaunchAsync in GetBrowserAsync
+            // starts by default: Chrome at the package's DefaultBuildId.
             var brow = new BrowserFetcher();
-            // Returns true at once when this revision is already on disk.
-            if (!brow.RevisionInfo(706915).Downloaded)
+            var buildId = PuppeteerSharp.BrowserData.Chrome.DefaultBuildId;
+            // Returns true at once when this build is already on disk.
+            if (!File.Exists(brow.GetExecutablePath(buildId)))
             {
-                // Returns false, without downloading, when the revision can't be fetched.
-                if (await brow.CanDownloadAsync(706915))
+                // Returns false, without downloading, when the build can't be fetched.
+                if (await brow.CanDownloadAsync(buildId))
                 {
-                    brow.DownloadProgressChanged += (o, e) =>
-                    {
-                        System.Diagnostics.Trace.WriteLine($"-----------------ChromeBrowser Downloaded：{e.ProgressPercentage}%--------------------");
-                    };
-                    var result = await brow.DownloadAsync(706915);
-                    if (result.Downloaded)
-                    {
-                        return true;
-                    }
-                    return false;
+                    await brow.DownloadAsync(buildId);
+                    return File.Exists(brow.GetExecutablePath(buildId));
                 }
                 else
                     return false;
@@ -55,7 +48,7 @@ namespace DORVILIO.UTILS.Puppeteer
         /// launches a new one on the same debug port, so a later call can attach to it instead of
         /// starting another.
         /// </summary>
-        public Task<Browser> GetBrowserAsync(bool headless = true, LaunchArgs launchArgs=LaunchArgs.None,string port= "59158",string remoteAddress= "127.0.0.1")
+        public Task<IBrowser> GetBrowserAsync(bool headless = true, LaunchArgs launchArgs=LaunchArgs.None,string port= "59158",string remoteAddress= "127.0.0.1")
         {
             // These arguments are only used if the launch in the catch block runs.
             List<string> args = new List<string>();
@@ -93,7 +86,7 @@ namespace DORVILIO.UTILS.Puppeteer
             }
             try
             {
-                Browser browser = null;
+                IBrowser browser = null;
 
                 // The debug endpoint's version info holds the WebSocket URL that is needed to
                 // attach.

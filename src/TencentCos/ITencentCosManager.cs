@@ -125,7 +125,7 @@ namespace DORVILIO.UTILS.TencentCos
         /// <param name="bucketName">存储桶名字</param>
         /// <param name="requestHeaders"></param>
         /// <returns></returns>
-        (PutObjectResult, string) UploadFile(string fileName, byte[] fileBytes,
+        (PutObjectResult reslut, string fileUrl) UploadFile(string fileName, byte[] fileBytes,
             OnProgressCallback progressCallback = null, string bucketName = null, Dictionary<string, string> requestHeaders = null);
 
         /// <summary>
@@ -137,7 +137,7 @@ namespace DORVILIO.UTILS.TencentCos
         /// <param name="bucketName">存储桶名字</param>
         /// <param name="requestHeaders"></param>
         /// <returns></returns>
-        (PutObjectResult, string) UploadFile(string fileName, string fileSrc, OnProgressCallback progressCallback = null,
+        (PutObjectResult reslut, string fileUrl) UploadFile(string fileName, string fileSrc, OnProgressCallback progressCallback = null,
             string bucketName = null, Dictionary<string, string> requestHeaders = null);
 
         /// <summary>
@@ -149,7 +149,7 @@ namespace DORVILIO.UTILS.TencentCos
         /// <param name="bucketName">存储桶名字</param>
         /// <param name="requestHeaders"></param>
         /// <returns></returns>
-        Task<(PutObjectResult, string)> UploadFileAsync(string fileName, byte[] fileBytes,
+        Task<(PutObjectResult reslut, string fileUrl)> UploadFileAsync(string fileName, byte[] fileBytes,
             OnProgressCallback progressCallback = null, string bucketName = null, Dictionary<string, string> requestHeaders = null);
 
         /// <summary>
@@ -161,7 +161,7 @@ namespace DORVILIO.UTILS.TencentCos
         /// <param name="bucketName">存储桶名字</param>
         /// <param name="requestHeaders"></param>
         /// <returns></returns>
-        Task<(PutObjectResult, string)> UploadFileAsync(string fileName, string fileSrc,
+        Task<(PutObjectResult reslut, string fileUrl)> UploadFileAsync(string fileName, string fileSrc,
             OnProgressCallback progressCallback = null, string bucketName = null, Dictionary<string, string> requestHeaders = null);
     }
 }

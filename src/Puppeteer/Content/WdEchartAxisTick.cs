@@ -1,5 +1,3 @@
-using DORVILIO.UTILS.Puppeteer.Content.Enumerate;
-
 namespace DORVILIO.UTILS.Puppeteer.Content
 {
     /// <summary>
