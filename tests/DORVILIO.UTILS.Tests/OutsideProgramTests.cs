@@ -1,0 +1,149 @@
+using DORVILIO.UTILS.Mail;
+using DORVILIO.UTILS.Puppeteer;
+using DORVILIO.UTILS.Redis;
+using PuppeteerSharp;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace DORVILIO.UTILS.Tests
+{
+    /// <summary>
+    /// Jobs on the programs that test.sh starts on 127.0.0.1: an SMTP server writing to the
+    /// Maildir TEST_MAILDIR, Redis, and Debian's Chromium.
+    /// </summary>
+    public class OutsideProgramTests
+    {
+        private static int Port(string name)
+        {
+            return int.Parse(Environment.GetEnvironmentVariable(name));
+        }
+
+        private static MailManager Mailer()
+        {
+            return new MailManager(new MailOptions
+            {
+                SmtpServer = "127.0.0.1",
+                SmtpPort = Port("TEST_SMTP_PORT"),
+                SmtpName = "user",
+                SmtpPassword = "pass",
+                FromMail = "sender@example.com",
+                FromName = "Sender"
+            });
+        }
+
+        /// <summary>
+        /// The delivered messages whose text holds the marker, once there are as many as expected.
+        /// </summary>
+        private static List<string> Delivered(string marker, int expected)
+        {
+            var newDir = Path.Combine(Environment.GetEnvironmentVariable("TEST_MAILDIR"), "new");
+            var deadline = DateTime.Now.AddSeconds(15);
+            while (true)
+            {
+                var found = Directory.GetFiles(newDir).Select(File.ReadAllText).Where(x => x.Contains(marker)).ToList();
+                if (found.Count >= expected || DateTime.Now > deadline)
+                {
+                    Thread.Sleep(300);
+                    return Directory.GetFiles(newDir).Select(File.ReadAllText).Where(x => x.Contains(marker)).ToList();
+                }
+                Thread.Sleep(50);
+            }
+        }
+
+        private static string ToHeader(string message)
+        {
+            return message.Split('\n').First(x => x.StartsWith("To:"));
+        }
+
+        [Fact]
+        public void SendMailDeliversToValidAddressesOnly()
+        {
+            var subject = "one " + Guid.NewGuid();
+
+            Mailer().SendMail(new MailParameter
+            {
+                Subject = subject,
+                Body = "<b>hello</b>",
+                ToMails = new List<string> { "ann@example.com", "bad@host" }
+            });
+
+            var message = Assert.Single(Delivered(subject, 1));
+            Assert.Equal("To: ann@example.com", ToHeader(message).Trim());
+            Assert.Contains("text/html", message);
+            Assert.Contains("<b>hello</b>", message);
+        }
+
+        [Fact]
+        public void BatchSendMailDeliversEachWithItsOwnRecipients()
+        {
+            var marker = Guid.NewGuid().ToString();
+
+            Mailer().BatchSendMail(new List<MailParameter>
+            {
+                new MailParameter { Subject = "first " + marker, Body = "1", ToMails = new List<string> { "ann@example.com", "bob@example.com" } },
+                new MailParameter { Subject = "second " + marker, Body = "2", ToMails = new List<string> { "cid@example.com" } }
+            });
+
+            var messages = Delivered(marker, 2);
+            Assert.Equal(2, messages.Count);
+            Assert.Equal("To: cid@example.com", ToHeader(messages.Single(x => x.Contains("second " + marker))).Trim());
+        }
+
+        [Fact]
+        public void RedisKeysTakeTheConfiguredOrGivenPrefix()
+        {
+            var manager = new RedisManager(new RedisOptions { ConnectionString = "127.0.0.1:" + Port("TEST_REDIS_PORT"), DbIndex = 1, KeyPre = "app:" });
+
+            manager.Database.StringSet(manager.KeyWithPrefix("user"), "ann");
+
+            Assert.Equal("ann", (string)manager.ConnectionMultiplexer.GetDatabase(1).StringGet("app:user"));
+            Assert.Equal("other:user", (string)manager.KeyWithPrefix("user", "other:"));
+        }
+
+        [Fact]
+        public async Task BrowserIsLaunchedThenReusedOnItsPort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port.ToString();
+            listener.Stop();
+            var manager = new PuppeteerSharpManager();
+
+            var launched = await manager.GetBrowserAsync(launchArgs: LaunchArgs.NoSandbox, port: port);
+            try
+            {
+                var attached = await manager.GetBrowserAsync(launchArgs: LaunchArgs.NoSandbox, port: port);
+                var page = await attached.NewPageAsync();
+                await page.SetContentAsync("<script>document.write(6 * 7)</script>");
+
+                Assert.Equal(launched.WebSocketEndpoint, attached.WebSocketEndpoint);
+                Assert.Equal("42", await page.EvaluateExpressionAsync<string>("document.body.textContent"));
+                attached.Disconnect();
+            }
+            finally
+            {
+                await launched.CloseAsync();
+            }
+        }
+
+        [Fact]
+        public async Task CheckFindsTheBrowserBuildOnDisk()
+        {
+            var path = new BrowserFetcher().GetExecutablePath(PuppeteerSharp.BrowserData.Chrome.DefaultBuildId);
+            if (!File.Exists(path))
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(path));
+                File.CreateSymbolicLink(path, "/usr/bin/chromium");
+            }
+
+            Assert.True(await new PuppeteerSharpManager().CheckAndDownloadAsync());
+        }
+    }
+}
