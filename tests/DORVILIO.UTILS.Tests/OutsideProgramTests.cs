@@ -45,16 +45,13 @@ namespace DORVILIO.UTILS.Tests
         {
             var newDir = Path.Combine(Environment.GetEnvironmentVariable("TEST_MAILDIR"), "new");
             var deadline = DateTime.Now.AddSeconds(15);
-            while (true)
+            List<string> found;
+            while ((found = Directory.GetFiles(newDir).Select(File.ReadAllText).Where(x => x.Contains(marker)).ToList()).Count < expected
+                && DateTime.Now < deadline)
             {
-                var found = Directory.GetFiles(newDir).Select(File.ReadAllText).Where(x => x.Contains(marker)).ToList();
-                if (found.Count >= expected || DateTime.Now > deadline)
-                {
-                    Thread.Sleep(300);
-                    return Directory.GetFiles(newDir).Select(File.ReadAllText).Where(x => x.Contains(marker)).ToList();
-                }
                 Thread.Sleep(50);
             }
+            return found;
         }
 
         private static string ToHeader(string message)
