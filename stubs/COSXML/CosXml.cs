@@ -29,16 +29,14 @@ namespace COSXML
     /// <summary>
     /// Client whose requests reach the in-memory store that every CosXmlServer shares, as one
     /// account's service would be. Each call first asks the provider for credentials, as a signed
-    /// request would.
+    /// request would. The store needs none of the config's settings.
     /// </summary>
     public class CosXmlServer : CosXml
     {
-        private readonly CosXmlConfig _config;
         private readonly QCloudCredentialProvider _credentialProvider;
 
         public CosXmlServer(CosXmlConfig config, QCloudCredentialProvider credentialProvider)
         {
-            _config = config;
             _credentialProvider = credentialProvider;
         }
 
