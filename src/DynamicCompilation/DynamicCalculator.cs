@@ -123,7 +123,7 @@ namespace DORVILIO.UTILS.DynamicCompilation
                     {
                         // Dictionary values must be non-null because their runtime type names the
                         // Calc parameter. For example, { "abc", 3.0 } gives "System.Double abc".
-                        ParamStrings.Add(kv.Value.GetType().FullName + " " + kv.Key);
+                        ParamStrings.Add(CSharpTypeName(kv.Value.GetType()) + " " + kv.Key);
                         ParamValues.Add(kv.Value);
                     }
                 }
@@ -138,7 +138,7 @@ namespace DORVILIO.UTILS.DynamicCompilation
                         // later passed to Calc by position.
                         if (sVarInfo.CanRead && argValue != null)
                         {
-                            ParamStrings.Add(sVarInfo.PropertyType.FullName + " " + sVarInfo.Name);
+                            ParamStrings.Add(CSharpTypeName(sVarInfo.PropertyType) + " " + sVarInfo.Name);
                             ParamValues.Add(argValue);
                         }
                     }
@@ -148,7 +148,7 @@ namespace DORVILIO.UTILS.DynamicCompilation
                         var argValue = sVarInfo.GetValue(argObj);
                         if (argValue != null)
                         {
-                            ParamStrings.Add(sVarInfo.FieldType.FullName + " " + sVarInfo.Name);
+                            ParamStrings.Add(CSharpTypeName(sVarInfo.FieldType) + " " + sVarInfo.Name);
                             ParamValues.Add(argValue);
                         }
                     }
@@ -157,7 +157,7 @@ namespace DORVILIO.UTILS.DynamicCompilation
             //公式必须是一个完整的表达式
             EnsureSingleExpression(formula);
             //根据公式和引用项即参数字符串生成代码
-            var tree = SyntaxFactory.ParseSyntaxTree(FormulaToSource(formula, typeof(T).FullName, References.Select(x => x.GetName().Name).ToList(), ParamStrings));
+            var tree = SyntaxFactory.ParseSyntaxTree(FormulaToSource(formula, CSharpTypeName(typeof(T)), References.Select(x => x.GetName().Name).ToList(), ParamStrings));
             // Each call compiles and loads one more in-memory assembly, which stays loaded.
             var compilation = CSharpCompilation.Create("DycodeAss.dll").WithOptions(
                             new CSharpCompilationOptions(OutputKind.DynamicallyLinkedLibrary))
@@ -217,6 +217,25 @@ namespace DORVILIO.UTILS.DynamicCompilation
                 }
                 throw (new InvalidOperationException(string.Join("\r\n", messages)));
             }
+        }
+
+        /// <summary>
+        /// The type's name as C# source writes it, such as "System.Collections.Generic.List&lt;System.Int32&gt;"
+        /// or "Outer.Inner"; reflection's FullName for generic and nested types does not compile.
+        /// A nested type's own generic arguments follow those of the types that declare it.
+        /// </summary>
+        internal static string CSharpTypeName(Type type, Type[] arguments = null)
+        {
+            if (type.IsArray)
+            {
+                return CSharpTypeName(type.GetElementType()) + "[" + new string(',', type.GetArrayRank() - 1) + "]";
+            }
+            arguments = arguments ?? type.GetGenericArguments();
+            var outerCount = type.DeclaringType == null ? 0 : type.DeclaringType.GetGenericArguments().Length;
+            var own = arguments.Skip(outerCount).Take(type.GetGenericArguments().Length - outerCount).Select(x => CSharpTypeName(x)).ToList();
+            var name = type.Name.Split('`')[0] + (own.Count > 0 ? "<" + string.Join(",", own) + ">" : "");
+            var outer = type.DeclaringType == null ? type.Namespace : CSharpTypeName(type.DeclaringType, arguments);
+            return outer == null ? name : outer + "." + name;
         }
 
         /// <summary>

@@ -19,6 +19,13 @@ namespace DORVILIO.UTILS.Tests
         public int A { get; set; }
         public string B { get; set; }
         public int C = 3;
+        public List<int> D { get; set; }
+        public Part E { get; set; }
+
+        public class Part
+        {
+            public int Value { get; set; }
+        }
     }
 
     public class DynamicCompilationTests
@@ -38,6 +45,17 @@ namespace DORVILIO.UTILS.Tests
             var expression = new DynamicCalculator().Invoke<int>("A*C", new FormulaArgs { A = 2 });
 
             Assert.Equal(6, expression.Compile()());
+        }
+
+        [Fact]
+        public void CalculatorTakesMembersOfGenericAndNestedTypes()
+        {
+            var calculator = new DynamicCalculator().AddReferences(typeof(FormulaArgs));
+
+            var args = new FormulaArgs { D = new List<int> { 1, 2 }, E = new FormulaArgs.Part { Value = 4 } };
+
+            Assert.Equal(6, calculator.Invoke<int>("D.Count+E.Value", args).Compile()());
+            Assert.Equal(new List<int> { 1, 2 }, calculator.Invoke<List<int>>("D", args).Compile()());
         }
 
         [Fact]
@@ -104,6 +122,18 @@ namespace DORVILIO.UTILS.Tests
 
             Assert.Contains("public static System.Int32 Add<T>(System.Int32 a,T b)", source);
             Assert.Contains("return a;", source);
+        }
+
+        [Fact]
+        public void MethodBuildWritesVoidAndGenericParameterTypesAsCSharp()
+        {
+            var method = new DynamicMethod
+            {
+                MethodName = "Log",
+                Params = new List<DynamicCodingParams> { new DynamicCodingParams { Name = "items", Type = typeof(List<int>) } }
+            };
+
+            Assert.Contains("public static void Log(System.Collections.Generic.List<System.Int32> items)", method.Build());
         }
     }
 }
