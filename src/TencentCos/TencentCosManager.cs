@@ -47,15 +47,16 @@ namespace DORVILIO.UTILS.TencentCos
             // still sets its own sign below.
             _cosXml = new CosXmlServer(cosConfig, cosCredentialProvider);
 
-            // 初始化bucket
-            InitBucket(cosOption.DefaultBucket);
+            // 初始化bucket: waited for, so the default bucket exists once the constructor returns
+            // and a failure to list or create it reaches the caller.
+            InitBucket(cosOption.DefaultBucket).GetAwaiter().GetResult();
         }
 
         /// <summary>
         /// 初始化bucket
         /// </summary>
         /// <param name="bucketName">传入短名称</param>
-        public async void InitBucket(string bucketName)
+        public async Task InitBucket(string bucketName)
         {
             // Appends the AppId only when it is missing; "img" with AppId 125 becomes "img-125",
             // and "img-125" stays unchanged.
@@ -64,13 +65,13 @@ namespace DORVILIO.UTILS.TencentCos
                 bucketName = bucketName + "-" + _cosOption.AppId;
             }
             //默认获取下默认bucket的文件
-            var buckets = await GetAllBucketsAsync();
+            var buckets = await GetAllBucketsAsync().ConfigureAwait(false);
 
             // The bucket is created only when no listed bucket has the full name, so repeated
             // construction does not add a duplicate.
             if (!buckets.Any(x => x.name == bucketName))
             {
-                await CreateBucketAsync(bucketName);
+                await CreateBucketAsync(bucketName).ConfigureAwait(false);
             }
         }
 

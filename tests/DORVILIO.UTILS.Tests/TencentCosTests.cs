@@ -3,7 +3,6 @@ using DORVILIO.UTILS.TencentCos;
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -14,20 +13,12 @@ namespace DORVILIO.UTILS.Tests
         private const string AppId = "1250000000";
 
         /// <summary>
-        /// A manager on a bucket of its own, once its constructor's InitBucket has made it.
+        /// A manager on a bucket of its own, which its constructor has made.
         /// </summary>
         private static TencentCosManager Started(out string bucket)
         {
             bucket = "t" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            var manager = new TencentCosManager(new TencentCosOption { AppId = AppId, SecretId = "id", SecretKey = "key", DefaultBucket = bucket });
-            var fullName = bucket + "-" + AppId;
-            var deadline = DateTime.Now.AddSeconds(10);
-            while (!manager.GetAllBuckets().Any(x => x.name == fullName))
-            {
-                Assert.True(DateTime.Now < deadline, "the default bucket was not made");
-                Thread.Sleep(20);
-            }
-            return manager;
+            return new TencentCosManager(new TencentCosOption { AppId = AppId, SecretId = "id", SecretKey = "key", DefaultBucket = bucket });
         }
 
         private static string TempDir()
@@ -99,6 +90,12 @@ namespace DORVILIO.UTILS.Tests
 
             provider.SecretId = null;
             Assert.Throws<CosClientException>(() => provider.GetQCloudCredentials());
+        }
+
+        [Fact]
+        public void ManagerWithoutSecretIdThrowsFromItsConstructor()
+        {
+            Assert.Throws<CosClientException>(() => new TencentCosManager(new TencentCosOption { AppId = AppId, SecretKey = "key", DefaultBucket = "nokey" }));
         }
     }
 }
