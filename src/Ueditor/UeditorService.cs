@@ -42,9 +42,13 @@ namespace DORVILIO.UTILS.Ueditor
         {
             try
             {
-                // The cached text is returned here as stored, without a callback wrapper.
+                // The cached text is returned as stored, wrapped when a callback is given.
                 if (ueditorOption.IsCacheConfig && !string.IsNullOrWhiteSpace(ueditorOption.ConfigInfo))
                 {
+                    if (!string.IsNullOrWhiteSpace(callback))
+                    {
+                        return WrapCallback(callback, ueditorOption.ConfigInfo);
+                    }
                     return ueditorOption.ConfigInfo;
                 }
 
@@ -80,7 +84,7 @@ namespace DORVILIO.UTILS.Ueditor
         {
             try
             {
-                // The cache is used only when it is enabled and already filled; unlike the sync
+                // The cache is used only when it is enabled and already filled; as in the sync
                 // version, a callback still wraps the cached text.
                 if (ueditorOption.IsCacheConfig && !string.IsNullOrWhiteSpace(ueditorOption.ConfigInfo))
                 {

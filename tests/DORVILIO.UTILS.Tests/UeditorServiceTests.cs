@@ -29,6 +29,7 @@ namespace DORVILIO.UTILS.Tests
 
             Assert.Contains("\"imageUrl\": \"/up\"", first);
             Assert.Equal(first, UeditorService.GetUeditorConfiguration());
+            Assert.Equal("app.cb(" + first + ")", UeditorService.GetUeditorConfiguration("app.cb"));
             Assert.Equal("app.cb(" + first + ")", await UeditorService.GetUeditorConfigurationAsync("app.cb"));
         }
 
