@@ -34,6 +34,12 @@ namespace DORVILIO.UTILS.Tests
         }
     }
 
+    // A base with only a protected constructor: AutoServices can build none and passes it by.
+    public abstract class AbstractService : IAutoService
+    {
+        public abstract void Start(IServiceCollection services);
+    }
+
     [BootPriority(Sorting = -1)]
     public class EarlierService : IAutoService
     {

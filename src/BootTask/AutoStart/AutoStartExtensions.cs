@@ -101,7 +101,14 @@ namespace DORVILIO.UTILS.BootTask.AutoStart
                 foreach (var type in autoServices)
                 {
                     //3 得到构造函数
-                    var parameterInfos = type.GetConstructors().OrderByDescending(x => x.GetParameters().Length).First().GetParameters();
+                    var constructors = type.GetConstructors();
+                    // Types without a public constructor, such as abstract bases, are skipped, as
+                    // in UseAutoStart.
+                    if (!constructors.Any())
+                    {
+                        continue;
+                    }
+                    var parameterInfos = constructors.OrderByDescending(x => x.GetParameters().Length).First().GetParameters();
                     // A new provider is built from the current registrations for each argument.
                     // Only services registered so far, including those added by earlier Start
                     // calls, can be injected.
