@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Threading.Tasks;
 
 namespace DORVILIO.UTILS.Mail
 {
@@ -8,13 +9,13 @@ namespace DORVILIO.UTILS.Mail
         /// 批量发送邮件 统一发送
         /// </summary>
         /// <param name="mailParameters"></param>
-        void BatchSendMail(List<MailParameter> mailParameters);
+        Task BatchSendMail(List<MailParameter> mailParameters);
 
         /// <summary>
         /// 发送邮件
         /// </summary>
         /// <param name="mailParameter">参数</param>
-        void SendMail(MailParameter mailParameter);
+        Task SendMail(MailParameter mailParameter);
 
         /// <summary>
         /// 配置

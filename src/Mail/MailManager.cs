@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 
 namespace DORVILIO.UTILS.Mail
 {
@@ -22,10 +23,10 @@ namespace DORVILIO.UTILS.Mail
         public MailOptions MailOptions { get { return _options; } }
 
         /// <summary>
-        /// async void: the caller cannot await this, and an exception rethrown from the catch
-        /// escapes to the synchronization context instead of to the caller.
+        /// The returned task completes once the mail is sent, and faults with the innermost
+        /// exception when sending fails.
         /// </summary>
-        public async void SendMail(MailParameter mailParameter)
+        public async Task SendMail(MailParameter mailParameter)
         {
             try
             {
@@ -43,7 +44,7 @@ namespace DORVILIO.UTILS.Mail
 
                         foreach (var email in mailParameter.ToMails)
                         {
-                            if (Regex.IsMatch(email, @"^[a-zA-Z0-9_-]+@[a-zA-Z0-9_-]+(\.[a-zA-Z0-9_-]+)+$"))
+                            if (Regex.IsMatch(email, @"^[a-zA-Z0-9_+-]+(\.[a-zA-Z0-9_+-]+)*@[a-zA-Z0-9_-]+(\.[a-zA-Z0-9_-]+)+$"))
                             {
                                 mailMessage.To.Add(email);
                             }
@@ -72,7 +73,7 @@ namespace DORVILIO.UTILS.Mail
         /// One SMTP client and one message are reused for all parameters; To is cleared per item so
         /// recipients of one mail do not carry into the next.
         /// </summary>
-        public async void BatchSendMail(List<MailParameter> mailParameters)
+        public async Task BatchSendMail(List<MailParameter> mailParameters)
         {
             try
             {
@@ -94,7 +95,7 @@ namespace DORVILIO.UTILS.Mail
 
                             foreach (var email in mailParameter.ToMails)
                             {
-                                if (Regex.IsMatch(email, @"^[a-zA-Z0-9_-]+@[a-zA-Z0-9_-]+(\.[a-zA-Z0-9_-]+)+$"))
+                                if (Regex.IsMatch(email, @"^[a-zA-Z0-9_+-]+(\.[a-zA-Z0-9_+-]+)*@[a-zA-Z0-9_-]+(\.[a-zA-Z0-9_-]+)+$"))
                                 {
                                     mailMessage.To.Add(email);
                                 }

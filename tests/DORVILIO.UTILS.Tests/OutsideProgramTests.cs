@@ -60,37 +60,51 @@ namespace DORVILIO.UTILS.Tests
         }
 
         [Fact]
-        public void SendMailDeliversToValidAddressesOnly()
+        public async Task SendMailDeliversToValidAddressesOnly()
         {
             var subject = "one " + Guid.NewGuid();
 
-            Mailer().SendMail(new MailParameter
+            await Mailer().SendMail(new MailParameter
             {
                 Subject = subject,
                 Body = "<b>hello</b>",
-                ToMails = new List<string> { "ann@example.com", "bad@host" }
+                ToMails = new List<string> { "ann@example.com", "first.last+tag@example.com", "bad@host" }
             });
 
             var message = Assert.Single(Delivered(subject, 1));
-            Assert.Equal("To: ann@example.com", ToHeader(message).Trim());
+            Assert.Equal("To: ann@example.com, first.last+tag@example.com", ToHeader(message).Trim());
             Assert.Contains("text/html", message);
             Assert.Contains("<b>hello</b>", message);
         }
 
         [Fact]
-        public void BatchSendMailDeliversEachWithItsOwnRecipients()
+        public async Task BatchSendMailDeliversEachWithItsOwnRecipients()
         {
             var marker = Guid.NewGuid().ToString();
 
-            Mailer().BatchSendMail(new List<MailParameter>
+            await Mailer().BatchSendMail(new List<MailParameter>
             {
                 new MailParameter { Subject = "first " + marker, Body = "1", ToMails = new List<string> { "ann@example.com", "bob@example.com" } },
-                new MailParameter { Subject = "second " + marker, Body = "2", ToMails = new List<string> { "cid@example.com" } }
+                new MailParameter { Subject = "second " + marker, Body = "2", ToMails = new List<string> { "cid.d@example.com" } }
             });
 
             var messages = Delivered(marker, 2);
             Assert.Equal(2, messages.Count);
-            Assert.Equal("To: cid@example.com", ToHeader(messages.Single(x => x.Contains("second " + marker))).Trim());
+            Assert.Equal("To: cid.d@example.com", ToHeader(messages.Single(x => x.Contains("second " + marker))).Trim());
+        }
+
+        [Fact]
+        public async Task SendFailureReachesTheCaller()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            var mailer = new MailManager(new MailOptions { SmtpServer = "127.0.0.1", SmtpPort = port, FromMail = "sender@example.com" });
+            var mail = new MailParameter { Subject = "none", Body = "0", ToMails = new List<string> { "ann@example.com" } };
+
+            await Assert.ThrowsAsync<SocketException>(() => mailer.SendMail(mail));
+            await Assert.ThrowsAsync<SocketException>(() => mailer.BatchSendMail(new List<MailParameter> { mail }));
         }
 
         [Fact]
