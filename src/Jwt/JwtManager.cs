@@ -55,6 +55,8 @@ namespace DORVILIO.UTILS.Jwt
         {
             try
             {
+                // A copy, so the registered claims added below do not pile up in the caller's list.
+                claimList = new List<Claim>(claimList);
                 DateTime issued = DateTime.Now;
                 // Local time; DateTimeOffset below converts it using the machine's offset, so the
                 // Unix seconds are correct UTC instants.
@@ -177,7 +179,11 @@ namespace DORVILIO.UTILS.Jwt
             }
 
             SecurityToken securityToken;
-            var principal = new JwtSecurityTokenHandler().ValidateToken(token, GetValidationParameters(), out securityToken);
+            // The lifetime is not checked, so an expired token still gives its principal, as a
+            // refresh needs; signature, issuer and audience still are.
+            var validationParameters = GetValidationParameters();
+            validationParameters.ValidateLifetime = false;
+            var principal = new JwtSecurityTokenHandler().ValidateToken(token, validationParameters, out securityToken);
             var jwtSecurityToken = securityToken as JwtSecurityToken;
             // Returns null when the header algorithm differs, which guards against a token signed
             // with another algorithm being accepted.

@@ -69,13 +69,13 @@ namespace DORVILIO.UTILS.Tests
         }
 
         [Fact]
-        public void ExpiredTokenIsRefused()
+        public void ExpiredTokenStillGivesItsPrincipal()
         {
             var manager = Manager(expires: 1);
             var token = Award(manager);
             Thread.Sleep(2100);
 
-            Assert.Throws<SecurityTokenExpiredException>(() => manager.GetPrincipalFromExpiredToken(token));
+            Assert.Equal("alice", manager.GetPrincipalFromExpiredToken(token).FindFirst("name").Value);
         }
 
         [Fact]
