@@ -220,12 +220,16 @@ namespace DORVILIO.UTILS.DynamicCompilation
         }
 
         /// <summary>
-        /// The type's name as C# source writes it, such as "System.Collections.Generic.List&lt;System.Int32&gt;"
-        /// or "Outer.Inner"; reflection's FullName for generic and nested types does not compile.
+        /// The type's name as C# source writes it, such as "System.Collections.Generic.List&lt;System.Int32&gt;",
+        /// "Outer.Inner" or "void"; reflection's FullName for these does not compile.
         /// A nested type's own generic arguments follow those of the types that declare it.
         /// </summary>
         internal static string CSharpTypeName(Type type, Type[] arguments = null)
         {
+            if (type == typeof(void))
+            {
+                return "void";
+            }
             if (type.IsArray)
             {
                 return CSharpTypeName(type.GetElementType()) + "[" + new string(',', type.GetArrayRank() - 1) + "]";

@@ -28,11 +28,11 @@ namespace DORVILIO.UTILS.DynamicCompilation
                 genericTypeNames = $"<{string.Join<string>(',', GenericTypeNames)}>";
             }
            // Build is text only: Value is never used and Body is inserted unchanged. SpecificType
-           // wins over the Type's C# name, so a parameter with neither set throws; a void return
-           // is written "void". For Name "Add", ReturnType int, GenericTypeNames ["T"] and params
-           // (int a),(T b), the header is "public static System.Int32 Add<T>(System.Int32 a,T b)".
+           // wins over the Type's C# name, so a parameter with neither set throws. For Name "Add",
+           // ReturnType int, GenericTypeNames ["T"] and params (int a),(T b), the header is
+           // "public static System.Int32 Add<T>(System.Int32 a,T b)".
            return $@"
-             public static {ReturnType.SpecificType ?? (ReturnType.Type == typeof(void) ? "void" : DynamicCalculator.CSharpTypeName(ReturnType.Type))} {MethodName}{genericTypeNames}({string.Join<string>(',',Params.Select(e => (e.SpecificType ?? DynamicCalculator.CSharpTypeName(e.Type)) + " " + e.Name))})
+             public static {ReturnType.SpecificType ?? DynamicCalculator.CSharpTypeName(ReturnType.Type)} {MethodName}{genericTypeNames}({string.Join<string>(',',Params.Select(e => (e.SpecificType ?? DynamicCalculator.CSharpTypeName(e.Type)) + " " + e.Name))})
              {{
                  {Body}
             }}";
