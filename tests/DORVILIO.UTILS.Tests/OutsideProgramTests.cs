@@ -8,7 +8,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Threading;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -39,19 +38,25 @@ namespace DORVILIO.UTILS.Tests
         }
 
         /// <summary>
-        /// The delivered messages whose text holds the marker, once there are as many as expected.
+        /// A port on 127.0.0.1 that nothing listens on.
         /// </summary>
-        private static List<string> Delivered(string marker, int expected)
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        /// <summary>
+        /// The delivered messages whose text holds the marker. The server writes each message to
+        /// the Maildir before it accepts it, so an awaited send has delivered it.
+        /// </summary>
+        private static List<string> Delivered(string marker)
         {
             var newDir = Path.Combine(Environment.GetEnvironmentVariable("TEST_MAILDIR"), "new");
-            var deadline = DateTime.Now.AddSeconds(15);
-            List<string> found;
-            while ((found = Directory.GetFiles(newDir).Select(File.ReadAllText).Where(x => x.Contains(marker)).ToList()).Count < expected
-                && DateTime.Now < deadline)
-            {
-                Thread.Sleep(50);
-            }
-            return found;
+            return Directory.GetFiles(newDir).Select(File.ReadAllText).Where(x => x.Contains(marker)).ToList();
         }
 
         private static string ToHeader(string message)
@@ -71,7 +76,7 @@ namespace DORVILIO.UTILS.Tests
                 ToMails = new List<string> { "ann@example.com", "first.last+tag@example.com", "bad@host" }
             });
 
-            var message = Assert.Single(Delivered(subject, 1));
+            var message = Assert.Single(Delivered(subject));
             Assert.Equal("To: ann@example.com, first.last+tag@example.com", ToHeader(message).Trim());
             Assert.Contains("text/html", message);
             Assert.Contains("<b>hello</b>", message);
@@ -88,7 +93,7 @@ namespace DORVILIO.UTILS.Tests
                 new MailParameter { Subject = "second " + marker, Body = "2", ToMails = new List<string> { "cid.d@example.com" } }
             });
 
-            var messages = Delivered(marker, 2);
+            var messages = Delivered(marker);
             Assert.Equal(2, messages.Count);
             Assert.Equal("To: cid.d@example.com", ToHeader(messages.Single(x => x.Contains("second " + marker))).Trim());
         }
@@ -96,11 +101,7 @@ namespace DORVILIO.UTILS.Tests
         [Fact]
         public async Task SendFailureReachesTheCaller()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            var mailer = new MailManager(new MailOptions { SmtpServer = "127.0.0.1", SmtpPort = port, FromMail = "sender@example.com" });
+            var mailer = new MailManager(new MailOptions { SmtpServer = "127.0.0.1", SmtpPort = FreePort(), FromMail = "sender@example.com" });
             var mail = new MailParameter { Subject = "none", Body = "0", ToMails = new List<string> { "ann@example.com" } };
 
             await Assert.ThrowsAsync<SocketException>(() => mailer.SendMail(mail));
@@ -121,10 +122,7 @@ namespace DORVILIO.UTILS.Tests
         [Fact]
         public async Task BrowserIsLaunchedThenReusedOnItsPort()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port.ToString();
-            listener.Stop();
+            var port = FreePort().ToString();
             var manager = new PuppeteerSharpManager();
 
             var launched = await manager.GetBrowserAsync(launchArgs: LaunchArgs.NoSandbox, port: port);
