@@ -24,11 +24,11 @@ namespace DORVILIO.UTILS.BootTask.AutoStart
             //从参数中加载程序集
             if (assemblyNames.Any())
             {
-                foreach (var asssemblyName in assemblyNames)
+                foreach (var assemblyName in assemblyNames)
                 {
-                    if (asssemblyName != entryAssembly.GetName().Name)
+                    if (assemblyName != entryAssembly.GetName().Name)
                     {
-                        var targetAssembly = Assembly.Load(asssemblyName);
+                        var targetAssembly = Assembly.Load(assemblyName);
                         autoStarts.AddRange(targetAssembly.GetTypes().Where(x => x.GetInterfaces().Contains(typeof(IAutoStart))));
                     }
                 }
@@ -84,11 +84,11 @@ namespace DORVILIO.UTILS.BootTask.AutoStart
             //从参数中加载程序集
             if (assemblyNames.Any())
             {
-                foreach (var asssemblyName in assemblyNames)
+                foreach (var assemblyName in assemblyNames)
                 {
-                    if (asssemblyName != entryAssembly.GetName().Name)
+                    if (assemblyName != entryAssembly.GetName().Name)
                     {
-                        var targetAssembly = Assembly.Load(asssemblyName);
+                        var targetAssembly = Assembly.Load(assemblyName);
                         autoServices.AddRange(targetAssembly.GetTypes().Where(x => x.GetInterfaces().Contains(typeof(IAutoService))));
                     }
                 }
