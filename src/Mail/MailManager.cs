@@ -38,7 +38,7 @@ namespace DORVILIO.UTILS.Mail
 
                     using (System.Net.Mail.MailMessage mailMessage = new System.Net.Mail.MailMessage())
                     {
-                        mailMessage.IsBodyHtml = true; ;
+                        mailMessage.IsBodyHtml = true;
 
                         mailMessage.From = new System.Net.Mail.MailAddress(_options.FromMail, _options.FromName);
 
@@ -85,7 +85,7 @@ namespace DORVILIO.UTILS.Mail
 
                     using (System.Net.Mail.MailMessage mailMessage = new System.Net.Mail.MailMessage())
                     {
-                        mailMessage.IsBodyHtml = true; ;
+                        mailMessage.IsBodyHtml = true;
 
                         mailMessage.From = new System.Net.Mail.MailAddress(_options.FromMail, _options.FromName);
 
