@@ -54,11 +54,11 @@ namespace DORVILIO.UTILS.DynamicCompilation
         {
             if (assemblies != null)
             {
-                foreach (var assemble in assemblies)
+                foreach (var assembly in assemblies)
                 {
-                    if (!References.Contains(assemble))
+                    if (!References.Contains(assembly))
                     {
-                        References.Add(assemble);
+                        References.Add(assembly);
                     }
                 }
             }
@@ -68,11 +68,11 @@ namespace DORVILIO.UTILS.DynamicCompilation
         {
             if (types != null)
             {
-                foreach (var assemble in types)
+                foreach (var type in types)
                 {
-                    if (!References.Contains(assemble.Assembly))
+                    if (!References.Contains(type.Assembly))
                     {
-                        References.Add(assemble.Assembly);
+                        References.Add(type.Assembly);
                     }
                 }
             }
@@ -163,7 +163,7 @@ namespace DORVILIO.UTILS.DynamicCompilation
                             new CSharpCompilationOptions(OutputKind.DynamicallyLinkedLibrary))
                                 .AddSyntaxTrees(tree)
                                 .AddReferences(References.Select(x => MetadataReference.CreateFromFile(x.Location)));
-            Assembly assemble = null;
+            Assembly assembly = null;
             using (var stream = new MemoryStream())
             {
                 EmitResult result = compilation.Emit(stream);
@@ -171,10 +171,10 @@ namespace DORVILIO.UTILS.DynamicCompilation
                 {
                     throw (new InvalidOperationException(string.Join("\r\n", result.Diagnostics.Select(x => x.GetMessage()))));
                 }
-                assemble = Assembly.Load(stream.GetBuffer());
+                assembly = Assembly.Load(stream.GetBuffer());
             }
             //获取类型
-            var codeType = assemble.GetType("DycodeAss.DyCode");
+            var codeType = assembly.GetType("DycodeAss.DyCode");
             var calcMethod = codeType.GetMethod("Calc");
             try
             {
@@ -260,9 +260,9 @@ namespace DORVILIO.UTILS.DynamicCompilation
             string defineCalc = "Calc(";
             string defineParams = (paramStrings == null || paramStrings.Count == 0) ? "" : (string.Join(",", paramStrings) ?? "");
             string calcEnd = defineCalc + defineParams + ")";
-            string usinges = string.Join("", usings.Select(x => "using " + x + ";")) + " ";
-            string typeItme = "namespace DycodeAss{public class DyCode{public static " + defineTypeName + " " + calcEnd + "{" + defineTypeName + " expression =()=>" + exp + ";return expression;}}}";
-            return usinges + typeItme;
+            string usingDirectives = string.Join("", usings.Select(x => "using " + x + ";")) + " ";
+            string typeItem = "namespace DycodeAss{public class DyCode{public static " + defineTypeName + " " + calcEnd + "{" + defineTypeName + " expression =()=>" + exp + ";return expression;}}}";
+            return usingDirectives + typeItem;
         }
     }
 }
