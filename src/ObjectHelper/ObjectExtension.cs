@@ -58,17 +58,17 @@ namespace DORVILIO.UTILS.ObjectHelper
             {
                 // Properties are read from runtime types, so members of a derived type are copied
                 // too.
-                var primitiveTypProps = obj.GetType().GetProperties();
+                var objProps = obj.GetType().GetProperties();
 
                 var currentProps = otherObj.GetType().GetProperties();
 
-                foreach (var primitiveTypProp in primitiveTypProps)
+                foreach (var objProp in objProps)
                 {
-                    if (currentProps.Any(x => x.Name.Equals(primitiveTypProp.Name, StringComparison.OrdinalIgnoreCase)))
+                    if (currentProps.Any(x => x.Name.Equals(objProp.Name, StringComparison.OrdinalIgnoreCase)))
                     {
-                        var currentProp = currentProps.First(x => x.Name.Equals(primitiveTypProp.Name, StringComparison.OrdinalIgnoreCase));
+                        var currentProp = currentProps.First(x => x.Name.Equals(objProp.Name, StringComparison.OrdinalIgnoreCase));
 
-                        currentProp.SetValue(otherObj, primitiveTypProp.GetValue(obj));
+                        currentProp.SetValue(otherObj, objProp.GetValue(obj));
                     }
                 }
             }
