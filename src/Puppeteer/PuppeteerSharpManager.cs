@@ -109,10 +109,10 @@ namespace DORVILIO.UTILS.Puppeteer
 
                 if (!string.IsNullOrWhiteSpace(responseResult))
                 {
-                    var rconnetResult = JsonConvert.DeserializeObject<RemoteConnectResult>(responseResult);
+                    var remoteConnectResult = JsonConvert.DeserializeObject<RemoteConnectResult>(responseResult);
                     return PuppeteerSharp.Puppeteer.ConnectAsync(new ConnectOptions()
                     {
-                        BrowserWSEndpoint = rconnetResult.WebSocketDebuggerUrl
+                        BrowserWSEndpoint = remoteConnectResult.WebSocketDebuggerUrl
                     });
                 }
                 // An empty or blank reply gives a task whose result is null; no browser is
