@@ -197,7 +197,7 @@ namespace DORVILIO.UTILS.Jwt
     }
 
     /// <summary>
-    /// Expires is in seconds; SigningType does not change behaviour in the code shown.
+    /// Expires is in seconds; SigningType does not change behaviour: every type signs with RS256.
     /// </summary>
     public class JwtOptions
     {
