@@ -9,6 +9,10 @@ namespace DORVILIO.UTILS.Mail
     public class MailManager : IMailManager
     {
         private MailOptions _options;
+        /// <summary>
+        /// The addresses that both send methods accept; others are left out of the recipients.
+        /// </summary>
+        private static readonly Regex _mailPattern = new Regex(@"^[a-zA-Z0-9_+-]+(\.[a-zA-Z0-9_+-]+)*@[a-zA-Z0-9_-]+(\.[a-zA-Z0-9_-]+)+$");
 
         public MailManager(MailOptions mailOptions)
         {
@@ -44,7 +48,7 @@ namespace DORVILIO.UTILS.Mail
 
                         foreach (var email in mailParameter.ToMails)
                         {
-                            if (Regex.IsMatch(email, @"^[a-zA-Z0-9_+-]+(\.[a-zA-Z0-9_+-]+)*@[a-zA-Z0-9_-]+(\.[a-zA-Z0-9_-]+)+$"))
+                            if (_mailPattern.IsMatch(email))
                             {
                                 mailMessage.To.Add(email);
                             }
@@ -95,7 +99,7 @@ namespace DORVILIO.UTILS.Mail
 
                             foreach (var email in mailParameter.ToMails)
                             {
-                                if (Regex.IsMatch(email, @"^[a-zA-Z0-9_+-]+(\.[a-zA-Z0-9_+-]+)*@[a-zA-Z0-9_-]+(\.[a-zA-Z0-9_-]+)+$"))
+                                if (_mailPattern.IsMatch(email))
                                 {
                                     mailMessage.To.Add(email);
                                 }
